@@ -10,6 +10,11 @@ namespace MyBatteryMonitor
     {
         public override void OnReceive(Context context, Intent intent)
         {
+            StartMonitorService(context);
+        }
+
+        public static void StartMonitorService(Context context)
+        {
             // From Android O, background starts are refused; the service must be started as
             // foreground.
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)

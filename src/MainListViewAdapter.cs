@@ -55,16 +55,16 @@ namespace MyBatteryMonitor
             // reset to white for a normal row, so other fields may stay gray after reuse.
             if (convertView == null)
             {
-                convertView = vi.Inflate(Resource.Layout.main_list_item, null);
+                convertView = vi.Inflate(Resource.Layout.mainListViewRow, null);
             }
             BatteryLogItem batteryLogItem = _list[position];
-            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.textView2);
-            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.textView4);
-            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.textView3);
-            TextView text4 = convertView.FindViewById<TextView>(Resource.Id.textView7);
-            TextView text5 = convertView.FindViewById<TextView>(Resource.Id.textView6);
-            TextView text6 = convertView.FindViewById<TextView>(Resource.Id.textView1);
-            TextView text7 = convertView.FindViewById<TextView>(Resource.Id.textView5);
+            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.clmDateTime);
+            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.clmPercentHour);
+            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.clmLevel);
+            TextView text4 = convertView.FindViewById<TextView>(Resource.Id.clmTemperature);
+            TextView text5 = convertView.FindViewById<TextView>(Resource.Id.clmSleepPercent);
+            TextView text6 = convertView.FindViewById<TextView>(Resource.Id.clmAwakePercent);
+            TextView text7 = convertView.FindViewById<TextView>(Resource.Id.clmScreenOnTime);
 
             // The live row clears the flow, level and temperature fields because a recycled view
             // may still hold another row's values.

@@ -16,6 +16,7 @@ using Android.Net.Wifi;
 using Android.Appwidget;
 using static MyBatteryMonitor.ScreenStateReceiver;
 using Android.Hardware.Display;
+using Android.Views;
 
 namespace MyBatteryMonitor
 {
@@ -281,7 +282,7 @@ namespace MyBatteryMonitor
 
                 var notification = new Notification.Builder(this, channelId)
                     .SetContentTitle((Android.App.Application.Context.Resources.GetString(Resource.String.app_name)))
-                    .SetSmallIcon(Resource.Drawable.icon)
+                    .SetSmallIcon(Resource.Mipmap.Icon)
                     .SetOngoing(true)
                     .SetOnlyAlertOnce(true)
                     .SetContentText("Battery monitor service is running")

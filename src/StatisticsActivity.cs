@@ -27,7 +27,7 @@ namespace MyBatteryMonitor
             // Request a window without the title for the dialog
             RequestWindowFeature(WindowFeatures.NoTitle);
                        
-            SetContentView(Resource.Layout.StatisticsLayout);
+            SetContentView(Resource.Layout.Statistics);
      
             // Get metrics about the windows
             DisplayMetrics dm = this.Resources.DisplayMetrics;
@@ -61,7 +61,7 @@ namespace MyBatteryMonitor
         {
             base.OnResume();
 
-            LinearLayout layout = FindViewById<LinearLayout>(Resource.Id.LinearLayoutStatistics);
+            LinearLayout layout = FindViewById<LinearLayout>(Resource.Id.statisticsLayout);
             layout.RemoveAllViews();
 
             List<BatteryLogItem> items = MainActivity.GetMainViewItems();
