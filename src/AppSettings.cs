@@ -156,9 +156,11 @@ namespace MyBatteryMonitor
             get
             {
                 int result;
-                // Unlike the other getters, a failed parse yields 0 here, not the default.
-                int.TryParse(PreferenceManager.GetDefaultSharedPreferences(Application.Context).GetString(WidgetCurrentFlowHourPercentFontSizeKey, DefaultWidgetCurrentFlowHourPercentFontSize.ToString()), out result);
-                return result;
+                if (int.TryParse(PreferenceManager.GetDefaultSharedPreferences(Application.Context).GetString(WidgetCurrentFlowHourPercentFontSizeKey, DefaultWidgetCurrentFlowHourPercentFontSize.ToString()), out result))
+                {
+                    return result;
+                }
+                return DefaultWidgetCurrentFlowHourPercentFontSize;
             }
         }
 

@@ -51,8 +51,8 @@ namespace MyBatteryMonitor
         {
             LayoutInflater vi = _activity.LayoutInflater;
 
-            // Recycled views keep the text colors set for an earlier row; only the first field is
-            // reset to white for a normal row, so other fields may stay gray after reuse.
+            // Recycled views keep the text colors set for an earlier row, so a normal row resets all
+            // seven fields to white.
             if (convertView == null)
             {
                 convertView = vi.Inflate(Resource.Layout.mainListViewRow, null);
@@ -93,7 +93,12 @@ namespace MyBatteryMonitor
                 else
                 {
                     text1.SetTextColor(Android.Graphics.Color.White);
-                   
+                    text2.SetTextColor(Android.Graphics.Color.White);
+                    text3.SetTextColor(Android.Graphics.Color.White);
+                    text4.SetTextColor(Android.Graphics.Color.White);
+                    text5.SetTextColor(Android.Graphics.Color.White);
+                    text6.SetTextColor(Android.Graphics.Color.White);
+                    text7.SetTextColor(Android.Graphics.Color.White);
                 }
                 text1.Text = batteryLogItem.DateTime.ToString("MM-dd HH:mm:ss");
                 string percentFlow = null;

@@ -61,6 +61,7 @@ namespace StandIn
             catch (Exception e)
             {
                 _output.WriteLine("error: " + (e.InnerException ?? e).Message);
+                Console.Error.WriteLine(e);
             }
         }
 

@@ -78,7 +78,7 @@ namespace StandIn
 
         /// <summary>
         /// Installs the app from its assembly with the storage folder as its Personal folder, and boots the
-        /// phone with the screen on. What an earlier install left running is stopped first.
+        /// phone with the screen on and a full battery. What an earlier install left running is stopped first.
         /// </summary>
         public static void Install(Assembly app, string storage)
         {
@@ -109,6 +109,8 @@ namespace StandIn
                 AppWidgets = new AppWidgetManager();
                 Application.Context = new Application();
                 ScreenOn = true;
+                // Android has the battery's state from boot on: the phone starts full and unplugged.
+                SetBattery(100, 250, null);
             }
         }
 
