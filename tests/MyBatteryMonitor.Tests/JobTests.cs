@@ -141,6 +141,8 @@ namespace MyBatteryMonitor.Tests
         [Fact]
         public void DeviceProgramDetectsTheCapacityAndKeepsItsStorage()
         {
+            if (Directory.Exists(Storage + "-device"))
+                Directory.Delete(Storage + "-device", true);
             Assert.StartsWith("500 mA  12.50 %h", StartDevice("capacity 4000", "current -500000", "boot", "battery 80 300", "launch", "show"));
 
             Assert.Contains(" | 80 | 30.0 | ", StartDevice("launch", "show"));
