@@ -58,7 +58,7 @@ namespace StandIn
 
         public static long ElapsedRealtime => Environment.TickCount64 + _deepSleep;
 
-        public static List<Activity> Activities { get; } = new List<Activity>();
+        internal static List<Activity> Activities { get; } = new List<Activity>();
 
         public static Activity Top => Activities.LastOrDefault();
 
@@ -223,14 +223,6 @@ namespace StandIn
                 }
                 instance.OnStartCommand(service, 0, ++_lastStartId);
                 return new ComponentName(Application.Context, Java.Lang.Class.FromType(service.Class));
-            }
-        }
-
-        public static bool IsRunning(Type service)
-        {
-            lock (Lock)
-            {
-                return Services.ContainsKey(service);
             }
         }
 

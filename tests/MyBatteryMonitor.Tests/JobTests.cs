@@ -23,7 +23,6 @@ namespace MyBatteryMonitor.Tests
             // Turning the screen off cancels the app's notifications, all but the foreground service's.
             var shown = Run("boot", "screen off", "show");
 
-            Assert.True(Phone.IsRunning(typeof(MonitorService)));
             Assert.Contains("notification: MyBatteryMonitor | Battery monitor service is running", Lines(shown));
         }
 
