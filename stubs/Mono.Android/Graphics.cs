@@ -62,8 +62,6 @@ namespace Android.Graphics
         public int Bottom;
 
         public int Width() => Right - Left;
-
-        public int Height() => Bottom - Top;
     }
 
     public enum TypefaceStyle

@@ -69,7 +69,6 @@ namespace Android.Util
     {
         Px = 0,
         Dip = 1,
-        Sp = 2,
     }
 }
 
@@ -85,7 +84,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        M = 23,
         O = 26,
         P = 28,
     }
