@@ -13,9 +13,10 @@ namespace MyBatteryMonitor.Tests
     {
         /// <summary>
         /// After boot (the phone starts at 100%): a level at 90, then an hour of deep sleep with the
-        /// screen off down to 85, a standby interval.
+        /// screen off down to 85, a standby interval. Rows get a rate only when real time passed
+        /// between them, so each level waits a little first.
         /// </summary>
-        static readonly string[] StandByDrain = { "boot", "battery 90 300", "screen off", "deepsleep 3600", "battery 85 310", "screen on" };
+        static readonly string[] StandByDrain = { "boot", "wait 0.01", "battery 90 300", "screen off", "deepsleep 3600", "wait 0.01", "battery 85 310", "screen on" };
 
         [Fact]
         public void BootStartsMonitorServiceInTheForeground()
@@ -79,7 +80,7 @@ namespace MyBatteryMonitor.Tests
         public void StatisticsShowBothPeriods()
         {
             Run(StandByDrain);
-            var lines = Lines(Run("battery 80 300", "launch", "menu Statistics", "show"));
+            var lines = Lines(Run("wait 0.01", "battery 80 300", "launch", "menu Statistics", "show"));
 
             Assert.Contains("Since Last Charge", lines);
             Assert.Contains("Since Full Charge", lines);
