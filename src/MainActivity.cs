@@ -83,7 +83,6 @@ namespace MyBatteryMonitor
             _listView = new ListView(this);
             _listView.ItemClick += OnListItemClick;
             FindViewById<LinearLayout>(Resource.Id.mainLayout).AddView(_listView);
-            ReloadItems();
 
             _refreshReceiver = new RefreshReceiver(this);
             _currentPanelTimer = new Timer();
@@ -96,6 +95,8 @@ namespace MyBatteryMonitor
             RegisterReceiver(_refreshReceiver, new IntentFilter(MonitorService.RefreshMainTableAction));
             _currentPanel.Visibility = AppSettings.Instance.ShowBatteryCurrentPanel ? ViewStates.Visible : ViewStates.Gone;
             _estimatePanel.Visibility = AppSettings.Instance.ShowBatteryEstimatePanel ? ViewStates.Visible : ViewStates.Gone;
+            // The list and estimates follow settings that may have changed while the screen was away.
+            ReloadItems();
             UpdateCurrentPanel();
             _currentPanelTimer.Start();
         }

@@ -100,12 +100,19 @@ namespace MyBatteryMonitor.Tests
         [Fact]
         public void SettingsShowEachValueInItsSummary()
         {
-            var lines = Lines(Run("launch", "menu Settings", "set MaxRecordsInViewKey 200", "set BatteryCapacityKey 3000", "set BatteryCapacityKey",
+            Run("boot", "wait 0.01", "battery 90 300", "wait 0.01", "battery 80 300");
+            var lines = Lines(Run("launch", "menu Settings", "set MaxRecordsInViewKey 2", "set BatteryCapacityKey 3000", "set BatteryCapacityKey",
                 "set BatteryTemperatureScaleKey Fahrenheit", "show"));
 
-            Assert.Contains("Maximum Records in Main View: 200", lines);
+            Assert.Contains("Maximum Records in Main View: 2", lines);
             Assert.Contains("Override Battery Capacity (mAh): No Auto Detection", lines);
             Assert.Contains("Battery Temperature Scale: Fahrenheit", lines);
+
+            // Back on the main screen the list follows the new settings: the two newest rows, in Fahrenheit.
+            lines = Lines(Run("back", "show"));
+            Assert.Contains(" | 80 | 86.0 | ", lines[4]);
+            Assert.Contains(" | 90 | 86.0 | ", lines[5]);
+            Assert.DoesNotContain(lines, l => l.Contains(" | 100 | "));
         }
 
         [Fact]
