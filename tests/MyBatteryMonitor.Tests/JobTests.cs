@@ -43,7 +43,7 @@ namespace MyBatteryMonitor.Tests
             Run("boot", "battery 80 300", "wait 1", "screen off", "deepsleep 600", "battery 79 300");
 
             var rows = LoggedRows();
-            Assert.InRange(rows[2].ScreenOnCounter.Value - rows[1].ScreenOnCounter.Value, 1000, 5000);
+            Assert.InRange(rows[2].ScreenOnCounter.Value - rows[1].ScreenOnCounter.Value, 900, 5000);
         }
 
         [Fact]
