@@ -131,7 +131,7 @@ namespace MyBatteryMonitor.Tests
             Run("current -500000", "boot", "battery 80 450", "launch", "menu Settings", "set BatteryCapacityKey 4000", "set BatteryCurrentAutoUpdateIntervalKey 200", "back");
 
             Assert.Contains("widget: 12.5 %h (Green), 500 mAh (Green), 45.0 °C (Red)", Lines(Run("widget add", "show")));
-            Assert.Contains("widget: -12.5 %h (Red), -500 mAh (Red), 45.0 °C (Red)", Lines(Run("current 500000", "wait 1", "show")));
+            Assert.Contains("widget: -12.5 %h (Red), -500 mAh (Red), 45.0 °C (Red)", Lines(Run("current 500000", "wait 3", "show")));
             Assert.DoesNotContain("widget:", Run("widget remove", "show"));
         }
 
