@@ -131,7 +131,7 @@ namespace MyBatteryMonitor
                                 current.ScreenOnTime = TimeSpan.FromMilliseconds(screenOnCounterDiff);
                                 current.HasScreenOnCalculation = true;
 
-                                if (tempTime >= screenOnCounterDiff)
+                                if (totalMilliseconds >= tempTime + screenOnCounterDiff)
                                 {
                                     // Awake share is what is left after deep sleep and screen-on
                                     // time.

@@ -85,8 +85,9 @@ namespace MyBatteryMonitor
             paintSmall.GetTextBounds(units, 0, units.Length, m2);
 
             int width = m.Width() > m2.Width() ? m.Width() : m2.Width();
-            // The bitmap is 10 pixels wider than the wider text line; height is a fixed 90 pixels.
-            var image = Bitmap.CreateBitmap(width + 10, 90, Bitmap.Config.Argb8888);
+            // The bitmap is 10 pixels wider than the wider text line; height is 90 pixels, or more
+            // where the second line at 32 dp would fall below that.
+            var image = Bitmap.CreateBitmap(width + 10, Math.Max(90, ActivityBase.DpToPx(32) + m2.Bottom), Bitmap.Config.Argb8888);
             var canvas = new Canvas(image);
 
             canvas.DrawText(value, width / 2, ActivityBase.DpToPx(15), paint);

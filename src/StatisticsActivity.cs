@@ -145,7 +145,8 @@ namespace MyBatteryMonitor
             DateTime to = items[items.Count-1].DateTime;
 
             // The oldest entry only marks the start; its own interval lies before the period, so
-            // it is left out of the sums below.
+            // it is left out of the sums below. Its level is where the drain starts.
+            int startLevel = items[items.Count-1].BatteryLevel;
             items.RemoveAt(items.Count - 1);
 
             LinearLayout row = new LinearLayout(this) { Orientation = Orientation.Horizontal };
@@ -234,9 +235,9 @@ namespace MyBatteryMonitor
 
             textView = GetTextView();
             textView.Gravity = GravityFlags.Start;
-            // Oldest remaining level minus newest, so a drop counts as positive. Example: 80 to 60
-            // over 4 h gives "20% (5.00 %/h)"; no rate is shown unless the level fell.
-            int change = items[items.Count-1].BatteryLevel-items[0].BatteryLevel;                       
+            // Oldest level minus newest, so a drop counts as positive. Example: 80 to 60 over 4 h
+            // gives "20% (5.00 %/h)"; no rate is shown unless the level fell.
+            int change = startLevel-items[0].BatteryLevel;                       
             string value = $@"{change}%";
             if (change > 0)
                 value += $@" ({change/(from - to).TotalHours:0.00} %/h)";

@@ -168,7 +168,14 @@ namespace Android.Graphics
             _bitmap = bitmap;
         }
 
-        public void DrawText(string text, float x, float y, Paint paint) => _bitmap.DrawnText.Add((text, paint.Color, paint.TextSize, paint.PaintStyle == Paint.Style.Stroke));
+        /// <summary>
+        /// Text whose baseline lies below the bitmap is cut off, so it is not recorded.
+        /// </summary>
+        public void DrawText(string text, float x, float y, Paint paint)
+        {
+            if (y <= _bitmap.Height)
+                _bitmap.DrawnText.Add((text, paint.Color, paint.TextSize, paint.PaintStyle == Paint.Style.Stroke));
+        }
 
         public int Save() => 1;
 

@@ -84,8 +84,8 @@ namespace MyBatteryMonitor.Tests
 
             Assert.Contains("Since Last Charge", lines);
             Assert.Contains("Since Full Charge", lines);
-            // Drain from the oldest row in the period (85) to the newest (80).
-            Assert.Matches(@"^5% \([\d.]+ %/h\)$", lines[lines.IndexOf("Drain :") + 1]);
+            // Drain from the oldest row in the period (90) to the newest (80).
+            Assert.Matches(@"^10% \([\d.]+ %/h\)$", lines[lines.IndexOf("Drain :") + 1]);
         }
 
         [Fact]

@@ -57,6 +57,8 @@ namespace MyBatteryMonitor.Tests
                 Item(120, 77, 8200000, 2300000, 100),
                 // After a reboot the elapsed time restarts: nothing but the level rate.
                 Item(180, 76, 5000, 4000, 200),
+                // An hour of active use: 10 minutes of deep sleep, 30 with the screen on, 20 awake.
+                Item(240, 75, 3605000, 3004000, 1800200),
             };
 
             BatteryTools.FillItemsData(items);
@@ -73,6 +75,8 @@ namespace MyBatteryMonitor.Tests
             Assert.Equal(-1, items[3].LevelDifferencePerHour);
             Assert.Null(items[3].DeepSleepPercent);
             Assert.False(items[3].HasScreenOnCalculation);
+            Assert.Equal(33.33m, Math.Round(items[4].AwakePercent.Value, 2));
+            Assert.Equal(TimeSpan.FromMinutes(20), items[4].AwakeTime);
         }
 
         [Fact]
