@@ -17,9 +17,9 @@ namespace MyBatteryMonitor
         public static int DpToPx(int dp)
         {
             var displayMetrics = Application.Context.Resources.DisplayMetrics;
-            // Adds 0.5 and then rounds, so the result is biased up by one pixel at half steps: 10
-            // dp at density 1.5 gives Round(15.5) = 16.
-            int px = Convert.ToInt32(Math.Round(dp * displayMetrics.Density + 0.5));
+            // Adds 0.5 and drops the fraction, so half steps round up: 10 dp at density 1.5 gives
+            // Floor(15.5) = 15.
+            int px = Convert.ToInt32(Math.Floor(dp * displayMetrics.Density + 0.5));
             return px;
         }
 

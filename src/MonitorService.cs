@@ -39,6 +39,8 @@ namespace MyBatteryMonitor
         public const string LogTableName = "BatteryLogItem";
         private static object _dblock;
         private int? _lastBatteryLevel;
+        private BatteryStateReceiver _batteryStateReceiver;
+        private ScreenStateReceiver _screenReceiver;
         #region ScreenCounter
 
         /// <summary>
@@ -294,14 +296,14 @@ namespace MyBatteryMonitor
             }
             Log.Info("MyBatteryMonitorLog", "Service.OnCreate");
             // create listeners
-            var batteryStateReceiver = new BatteryStateReceiver();
-            RegisterReceiver(batteryStateReceiver, new IntentFilter(Intent.ActionBatteryChanged));
+            _batteryStateReceiver = new BatteryStateReceiver();
+            RegisterReceiver(_batteryStateReceiver, new IntentFilter(Intent.ActionBatteryChanged));
 
-            var screenReceiver = new ScreenStateReceiver();
-            RegisterReceiver(screenReceiver, new IntentFilter(Intent.ActionScreenOff));
+            _screenReceiver = new ScreenStateReceiver();
+            RegisterReceiver(_screenReceiver, new IntentFilter(Intent.ActionScreenOff));
 
             var filterOn = new IntentFilter(Intent.ActionScreenOn);
-            RegisterReceiver(screenReceiver, filterOn);
+            RegisterReceiver(_screenReceiver, filterOn);
 
             // check current state of the screen, it could be already on
             // sometimes Service.OnCreate is called again, but without stopping it and states are not deleted
@@ -333,6 +335,14 @@ namespace MyBatteryMonitor
         {
             Log.Info("MyBatteryMonitorLog", "Service.OnTaskRemoved");
             base.OnTaskRemoved(rootIntent);
+        }
+
+        public override void OnDestroy()
+        {
+            // The receivers registered in OnCreate go with the service.
+            UnregisterReceiver(_batteryStateReceiver);
+            UnregisterReceiver(_screenReceiver);
+            base.OnDestroy();
         }
 
         public static void UpdateBatteryLogItem(BatteryLogItem i)

@@ -18,6 +18,7 @@ namespace MyBatteryMonitor
     class NotificationHandler
     {
         static Timer _notificationUpdateTimer;
+        static object _timerLock = new object();
         public static void ResetNotification()
         {
             // Clears the old timer first so repeated calls never leave two timers running.
@@ -36,10 +37,13 @@ namespace MyBatteryMonitor
 
         static void Stop()
         {
-            if (_notificationUpdateTimer != null)
+            lock (_timerLock)
             {
-                _notificationUpdateTimer.Stop();
-                _notificationUpdateTimer = null;
+                if (_notificationUpdateTimer != null)
+                {
+                    _notificationUpdateTimer.Stop();
+                    _notificationUpdateTimer = null;
+                }
             }
 
             var notificationManager = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
@@ -55,7 +59,12 @@ namespace MyBatteryMonitor
         }
         private static void OnNotificationTimer(object sender, ElapsedEventArgs e)
         {
-            SetCurrentNotification();
+            // A tick already running when its timer is stopped posts nothing after the cancel.
+            lock (_timerLock)
+            {
+                if (sender == _notificationUpdateTimer)
+                    SetCurrentNotification();
+            }
         }
 
         private static Bitmap CreateBitmapFromString(string value, string units)

@@ -56,15 +56,15 @@ namespace MyBatteryMonitor
         public static int DpToPx(int dp)
         {
             DisplayMetrics displayMetrics = Application.Context.Resources.DisplayMetrics;
-            // Adding 0.5 before Math.Round rounds up an extra half step. Example: 10 dp at density
-            // 2.75 gives 28.0, rounded to 28.
-            int px = Convert.ToInt32(Math.Round(dp * ((float)displayMetrics.Density) + 0.5));
+            // Adding 0.5 and dropping the fraction rounds to the nearest pixel. Example: 10 dp at
+            // density 2.75 gives 27.5 + 0.5, so 28.
+            int px = Convert.ToInt32(Math.Floor(dp * ((float)displayMetrics.Density) + 0.5));
             return px;
         }
         public static int SpToPx(int sp)
         {
             float fSp = sp * Application.Context.Resources.DisplayMetrics.ScaledDensity;
-            return Convert.ToInt32(Math.Round(fSp + 0.5));
+            return Convert.ToInt32(Math.Floor(fSp + 0.5));
         }
         /// <summary>
         /// Returns the value with the 0.5 added but not rounded.

@@ -146,6 +146,10 @@ namespace Android.App
         {
         }
 
+        public virtual void OnDestroy()
+        {
+        }
+
         public void StartForeground(int id, Notification notification)
         {
             notification.Foreground = true;
