@@ -190,7 +190,7 @@ namespace MyBatteryMonitor
 
             // While connected the widget refreshes every second; otherwise it uses the configured
             // interval.
-            _widgetTimer.Interval = BatteryTools.IsConnected ? 1000 : AppSettings.Instance.BatteryCurrentPanelAutoUpdateInterval;
+            _widgetTimer.Interval = BatteryTools.IsConnected ? AppSettings.UpdateIntervalWhileCharging : AppSettings.Instance.BatteryCurrentPanelAutoUpdateInterval;
         }
 
         public static void StopWidgetUpdateTimer()

@@ -49,7 +49,7 @@ namespace MyBatteryMonitor
             ip.Key = "DefaultDaysInHistoryKey";
             // Summaries set here are initial text only; InitSummary overwrites them with stored
             // values when those exist.
-            ip.Summary = 30.ToString();
+            ip.Summary = AppSettings.DefaultDaysInHistory.ToString();
             pc.AddPreference(ip);
 
             pc = new PreferenceCategory(this);
@@ -59,7 +59,7 @@ namespace MyBatteryMonitor
             var ip2 = new NumberTextPreference(this);
             ip2.Title = "Maximum Records in Main View";
             ip2.Key = "MaxRecordsInViewKey";
-            ip2.Summary = 500.ToString();
+            ip2.Summary = AppSettings.DefaultMaxRecordsInView.ToString();
             pc.AddPreference(ip2);
 
             var cbp3 = new CheckBoxPreference(this);
@@ -92,7 +92,7 @@ namespace MyBatteryMonitor
             var i = new NumberTextPreference(this);
             i.Title = "Auto Update Interval (Miliseconds)";
             i.Key = "BatteryCurrentAutoUpdateIntervalKey";
-            i.Summary = 3000.ToString();
+            i.Summary = AppSettings.DefaultBatteryCurrentAutoUpdateInterval.ToString();
             pc.AddPreference(i);
 
             var bc = new NumberTextPreference(this);
@@ -128,13 +128,13 @@ namespace MyBatteryMonitor
             var i2 = new NumberTextPreference(this);
             i2.Title = "Max Screen On (Seconds) For \"Standby\"";
             i2.Key = "EstimationCalculationScreenTimeStandByThresholdKey";
-            i2.Summary = 25.ToString();
+            i2.Summary = AppSettings.DefaultEstimationCalculationScreenTimeStandByThreshold.ToString();
             pc.AddPreference(i2);
 
             var i3 = new NumberTextPreference(this);
             i3.Title = "Min Screen On (Seconds) For \"Screen On\"";
             i3.Key = "EstimationCalculationScreenTimeScreenOnThresholdKey";
-            i3.Summary = 60.ToString();
+            i3.Summary = AppSettings.DefaultEstimationCalculationScreenTimeScreenOnThreshold.ToString();
             pc.AddPreference(i3);
 
             pc = new PreferenceCategory(this);
@@ -162,19 +162,19 @@ namespace MyBatteryMonitor
             var ip2a = new NumberTextPreference(this);
             ip2a.Title = "Current Flow %/h Font Size";
             ip2a.Key = "WidgetCurrentFlowHourPercentFontSizeKey";
-            ip2a.Summary = 7.ToString();
+            ip2a.Summary = AppSettings.DefaultWidgetCurrentFlowHourPercentFontSize.ToString();
             pc.AddPreference(ip2a);
 
             var ip3a = new NumberTextPreference(this);
             ip3a.Title = "Current Flow Font Size";
             ip3a.Key = "WidgetCurrentFlowFontSizeKey";
-            ip3a.Summary = 7.ToString();
+            ip3a.Summary = AppSettings.DefaultWidgetCurrentFlowFontSize.ToString();
             pc.AddPreference(ip3a);
 
             var ip4a = new NumberTextPreference(this);
             ip4a.Title = "Battery Temperature Font Size";
             ip4a.Key = "WidgetBatteryTempFontSizeKey";
-            ip4a.Summary = 8.ToString();
+            ip4a.Summary = AppSettings.DefaultWidgetBatteryTempFontSize.ToString();
             pc.AddPreference(ip4a);
 
             // InitSummary must run after the screen is assigned, because FindPreference searches
