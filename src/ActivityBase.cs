@@ -52,7 +52,7 @@ namespace MyBatteryMonitor
             // span returns an empty string.
             var hours = ts.Hours;
             var minutes = ts.Minutes;
-            var seconds = Convert.ToInt32(Math.Round(Convert.ToDouble(ts.Seconds)));
+            var seconds = ts.Seconds;
             var result = string.Empty;
             if (hours > 0)
             {
@@ -74,8 +74,7 @@ namespace MyBatteryMonitor
             var days = ts.Days;
             var hours = ts.Hours;
             var minutes = ts.Minutes;
-            // ts.Seconds is already whole, so the round trip through double leaves it unchanged.
-            var seconds = Convert.ToInt32(Math.Round(Convert.ToDouble(ts.Seconds)));
+            var seconds = ts.Seconds;
             var result = string.Empty;
             if (days > 0)
             {

@@ -292,8 +292,7 @@ namespace MyBatteryMonitor
         {
             get
             {
-                // DefaultBatteryScale is already a string; ToString does not change it.
-                return (BatteryCurrentScale)Enum.Parse(typeof(BatteryCurrentScale), PreferenceManager.GetDefaultSharedPreferences(Application.Context).GetString(BatteryScaleKey, DefaultBatteryScale.ToString()));
+                return (BatteryCurrentScale)Enum.Parse(typeof(BatteryCurrentScale), PreferenceManager.GetDefaultSharedPreferences(Application.Context).GetString(BatteryScaleKey, DefaultBatteryScale));
             }
         }
 

@@ -106,19 +106,18 @@ namespace MyBatteryMonitor
                         if (current.SystemUptimeMillis > 0 && prev.SystemUptimeMillis > 0)
                         {
                             double totalMilliseconds = Convert.ToDouble(current.SystemElapsedRealtime - prev.SystemElapsedRealtime);
-                            double systemLapsedTimeMillis = Convert.ToDouble(current.SystemElapsedRealtime - prev.SystemElapsedRealtime);
                             double systemUpTimeMillis = Convert.ToDouble((current.SystemUptimeMillis - prev.SystemUptimeMillis));
 
                             // Deep sleep is elapsed time minus uptime, since uptime stops during
                             // deep sleep. Example: 3600000 elapsed and 900000 up gives 75 percent
                             // deep sleep.
-                            double tempTime = systemLapsedTimeMillis - systemUpTimeMillis;
+                            double tempTime = totalMilliseconds - systemUpTimeMillis;
                             if (tempTime < 0)
                             {
                                 tempTime = 0;
                             }
                             current.DeepSleepTime = TimeSpan.FromMilliseconds(tempTime);
-                            current.DeepSleepPercent = Math.Round(Convert.ToDecimal(tempTime / systemLapsedTimeMillis * 100), 1);
+                            current.DeepSleepPercent = Math.Round(Convert.ToDecimal(tempTime / totalMilliseconds * 100), 1);
 
                             // The screen-on counter must not go backwards; a drop means a counter
                             // reset and the interval is left without a screen-on calculation.
@@ -164,13 +163,12 @@ namespace MyBatteryMonitor
         public static List<BatteryLogItem> FilterForScreenOn(List<BatteryLogItem> lst)
         {
             int awakePercentRecordThreshold = 30;
-            var temp = lst.Where(x =>
+            return lst.Where(x =>
                 !x.IgnoreInEstimates &&
                 x.HasScreenOnCalculation &&
                 x.ScreenOnTime >= TimeSpan.FromSeconds(GetEstimationCalculationScreenTimeScreenOnThreshold.Invoke()) &&
                 x.LevelDifferencePerHour < 0 &&
                 x.DeepSleepPercent < awakePercentRecordThreshold).ToList();
-            return temp;
         }
 
         public static bool IsConnected
@@ -199,8 +197,8 @@ namespace MyBatteryMonitor
             {
                 var powerProfileClass = Java.Lang.Class.ForName("com.android.internal.os.PowerProfile");
                 var instance = powerProfileClass.GetConstructor(Java.Lang.Class.FromType(typeof(Context))).NewInstance(Application.Context);
-                _detectedBatteryCapacity = Convert.ToInt32(Math.Round(Convert.ToDouble(
-                    (double)powerProfileClass.GetMethod("getAveragePower", Java.Lang.Class.FromType(typeof(JavaString))).Invoke(instance, (Java.Lang.Object)"battery.capacity"))));
+                _detectedBatteryCapacity = Convert.ToInt32(Math.Round(
+                    (double)powerProfileClass.GetMethod("getAveragePower", Java.Lang.Class.FromType(typeof(JavaString))).Invoke(instance, (Java.Lang.Object)"battery.capacity")));
             }
             catch (Exception)
             {

@@ -107,8 +107,7 @@ namespace MyBatteryMonitor
         static void SetCurrentNotification()
         {
             var batteryManager = (BatteryManager)Android.App.Application.Context.GetSystemService(Context.BatteryService);
-            int current = 0;
-            current = BatteryTools.GetBatteryCurrent(batteryManager.GetIntProperty((int)BatteryProperty.CurrentNow));
+            int current = BatteryTools.GetBatteryCurrent(batteryManager.GetIntProperty((int)BatteryProperty.CurrentNow));
 
             string mainNumber;
             string units;

@@ -102,9 +102,8 @@ namespace MyBatteryMonitor
             // returns zero or less; either text becomes the fallback summary for zero or invalid
             // input.
             var tmpBC = (BatteryTools.GetBatteryCapacity() <= 0) ? "No Auto Detection" : "Detected capacity is " + BatteryTools.GetBatteryCapacity().ToString();
-            var tmpBC2 = tmpBC;
             bc.Summary = tmpBC;
-            bc.DefaultSummaryText = tmpBC2;
+            bc.DefaultSummaryText = tmpBC;
             pc.AddPreference(bc);
 
             var bp = new ListPreference(this);

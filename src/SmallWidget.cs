@@ -65,8 +65,7 @@ namespace MyBatteryMonitor
         private void SetTextViewText(RemoteViews widgetView)
         {
              var batteryManager = (Android.OS.BatteryManager)Application.Context.GetSystemService(Context.BatteryService);
-                int batteryCurrent = 0;
-                batteryCurrent = BatteryTools.GetBatteryCurrent((int)batteryManager.GetIntProperty((int)Android.OS.BatteryProperty.CurrentNow));
+                int batteryCurrent = BatteryTools.GetBatteryCurrent(batteryManager.GetIntProperty((int)Android.OS.BatteryProperty.CurrentNow));
                 // Percent per hour needs a known capacity; when capacity is zero or less the top
                 // line is drawn as an empty string.
                 var batteryFlowInPercentPerHour = AppSettings.Instance.BatteryCapacity > 0 ? BatteryTools.GetBatteryFlowInPercentPerHour(

@@ -47,18 +47,18 @@ namespace MyBatteryMonitor
         public static int GetPixelSizeHorizontal(int size)
         {
             // Example: 100 on a 720 px wide screen gives 100 * 720/1080 = 66.67, rounded to 67.
-            return Convert.ToInt32(Math.Round((size * ((double)ScreenWidth / (double)ReferenceScreenWidthInPixels)),  MidpointRounding.AwayFromZero));
+            return Convert.ToInt32(Math.Round((size * ((double)ScreenWidth / ReferenceScreenWidthInPixels)),  MidpointRounding.AwayFromZero));
         }
         public static int GetPixelSizeVertical(int size)
         {
-            return Convert.ToInt32(Math.Round(size * ((double)ScreenHeight/(double)ReferenceScreenHeightInPixels), MidpointRounding.AwayFromZero));
+            return Convert.ToInt32(Math.Round(size * ((double)ScreenHeight/ReferenceScreenHeightInPixels), MidpointRounding.AwayFromZero));
         }
         public static int DpToPx(int dp)
         {
             DisplayMetrics displayMetrics = Application.Context.Resources.DisplayMetrics;
             // Adding 0.5 and dropping the fraction rounds to the nearest pixel. Example: 10 dp at
             // density 2.75 gives 27.5 + 0.5, so 28.
-            int px = Convert.ToInt32(Math.Floor(dp * ((float)displayMetrics.Density) + 0.5));
+            int px = Convert.ToInt32(Math.Floor(dp * displayMetrics.Density + 0.5));
             return px;
         }
         public static int SpToPx(int sp)
@@ -72,7 +72,7 @@ namespace MyBatteryMonitor
         public static double DpToPx(double dp)
         {
             DisplayMetrics displayMetrics = Application.Context.Resources.DisplayMetrics;
-            return (dp * ((float)displayMetrics.Density) + 0.5);
+            return (dp * displayMetrics.Density + 0.5);
         }
 
         /// <summary>
