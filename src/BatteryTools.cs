@@ -111,13 +111,13 @@ namespace MyBatteryMonitor
                             // Deep sleep is elapsed time minus uptime, since uptime stops during
                             // deep sleep. Example: 3600000 elapsed and 900000 up gives 75 percent
                             // deep sleep.
-                            double tempTime = totalMilliseconds - systemUpTimeMillis;
-                            if (tempTime < 0)
+                            double deepSleepMillis = totalMilliseconds - systemUpTimeMillis;
+                            if (deepSleepMillis < 0)
                             {
-                                tempTime = 0;
+                                deepSleepMillis = 0;
                             }
-                            current.DeepSleepTime = TimeSpan.FromMilliseconds(tempTime);
-                            current.DeepSleepPercent = Math.Round(Convert.ToDecimal(tempTime / totalMilliseconds * 100), 1);
+                            current.DeepSleepTime = TimeSpan.FromMilliseconds(deepSleepMillis);
+                            current.DeepSleepPercent = Math.Round(Convert.ToDecimal(deepSleepMillis / totalMilliseconds * 100), 1);
 
                             // The screen-on counter must not go backwards; a drop means a counter
                             // reset and the interval is left without a screen-on calculation.
@@ -130,14 +130,14 @@ namespace MyBatteryMonitor
                                 current.ScreenOnTime = TimeSpan.FromMilliseconds(screenOnCounterDiff);
                                 current.HasScreenOnCalculation = true;
 
-                                if (totalMilliseconds >= tempTime + screenOnCounterDiff)
+                                if (totalMilliseconds >= deepSleepMillis + screenOnCounterDiff)
                                 {
                                     // Awake share is what is left after deep sleep and screen-on
                                     // time.
-                                    current.AwakePercent = (100 - Convert.ToDecimal((tempTime + screenOnCounterDiff) / totalMilliseconds * 100));
-                                    current.AwakeTime = TimeSpan.FromMilliseconds(totalMilliseconds) - current.ScreenOnTime - TimeSpan.FromMilliseconds(tempTime);
+                                    current.AwakePercent = (100 - Convert.ToDecimal((deepSleepMillis + screenOnCounterDiff) / totalMilliseconds * 100));
+                                    current.AwakeTime = TimeSpan.FromMilliseconds(totalMilliseconds) - current.ScreenOnTime - TimeSpan.FromMilliseconds(deepSleepMillis);
                                 }
-                                else if (tempTime <= 100)
+                                else if (deepSleepMillis <= 100)
                                 {
                                     current.AwakePercent = totalLevel;
                                 }

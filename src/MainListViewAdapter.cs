@@ -58,49 +58,49 @@ namespace MyBatteryMonitor
                 convertView = vi.Inflate(Resource.Layout.mainListViewRow, null);
             }
             BatteryLogItem batteryLogItem = _list[position];
-            TextView text1 = convertView.FindViewById<TextView>(Resource.Id.clmDateTime);
-            TextView text2 = convertView.FindViewById<TextView>(Resource.Id.clmPercentHour);
-            TextView text3 = convertView.FindViewById<TextView>(Resource.Id.clmLevel);
-            TextView text4 = convertView.FindViewById<TextView>(Resource.Id.clmTemperature);
-            TextView text5 = convertView.FindViewById<TextView>(Resource.Id.clmSleepPercent);
-            TextView text6 = convertView.FindViewById<TextView>(Resource.Id.clmAwakePercent);
-            TextView text7 = convertView.FindViewById<TextView>(Resource.Id.clmScreenOnTime);
+            TextView dateTimeText = convertView.FindViewById<TextView>(Resource.Id.clmDateTime);
+            TextView percentHourText = convertView.FindViewById<TextView>(Resource.Id.clmPercentHour);
+            TextView levelText = convertView.FindViewById<TextView>(Resource.Id.clmLevel);
+            TextView temperatureText = convertView.FindViewById<TextView>(Resource.Id.clmTemperature);
+            TextView sleepPercentText = convertView.FindViewById<TextView>(Resource.Id.clmSleepPercent);
+            TextView awakePercentText = convertView.FindViewById<TextView>(Resource.Id.clmAwakePercent);
+            TextView screenOnTimeText = convertView.FindViewById<TextView>(Resource.Id.clmScreenOnTime);
 
             // The live row clears the flow, level and temperature fields because a recycled view
             // may still hold another row's values.
             if (batteryLogItem is LiveBatteryLogItem)
             {
                 LiveBatteryLogItem liveBatteryLogItem = (LiveBatteryLogItem)batteryLogItem;
-                text1.Text = ActivityBase.TimeSpanToHoursMinuteSeconds(liveBatteryLogItem.Time);
-                text1.SetTextColor(Android.Graphics.Color.Yellow);
-                text2.Text = string.Empty;
-                text3.Text = string.Empty;
-                text4.Text = string.Empty;
+                dateTimeText.Text = ActivityBase.TimeSpanToHoursMinuteSeconds(liveBatteryLogItem.Time);
+                dateTimeText.SetTextColor(Android.Graphics.Color.Yellow);
+                percentHourText.Text = string.Empty;
+                levelText.Text = string.Empty;
+                temperatureText.Text = string.Empty;
             }
             else
             {
                 if(batteryLogItem.IgnoreInEstimates)
                 {
                     Android.Graphics.Color grayColor = Android.Graphics.Color.DarkGray;
-                    text1.SetTextColor(grayColor);
-                    text2.SetTextColor(grayColor);
-                    text3.SetTextColor(grayColor);
-                    text4.SetTextColor(grayColor);
-                    text5.SetTextColor(grayColor);
-                    text6.SetTextColor(grayColor);
-                    text7.SetTextColor(grayColor);
+                    dateTimeText.SetTextColor(grayColor);
+                    percentHourText.SetTextColor(grayColor);
+                    levelText.SetTextColor(grayColor);
+                    temperatureText.SetTextColor(grayColor);
+                    sleepPercentText.SetTextColor(grayColor);
+                    awakePercentText.SetTextColor(grayColor);
+                    screenOnTimeText.SetTextColor(grayColor);
                 }
                 else
                 {
-                    text1.SetTextColor(Android.Graphics.Color.White);
-                    text2.SetTextColor(Android.Graphics.Color.White);
-                    text3.SetTextColor(Android.Graphics.Color.White);
-                    text4.SetTextColor(Android.Graphics.Color.White);
-                    text5.SetTextColor(Android.Graphics.Color.White);
-                    text6.SetTextColor(Android.Graphics.Color.White);
-                    text7.SetTextColor(Android.Graphics.Color.White);
+                    dateTimeText.SetTextColor(Android.Graphics.Color.White);
+                    percentHourText.SetTextColor(Android.Graphics.Color.White);
+                    levelText.SetTextColor(Android.Graphics.Color.White);
+                    temperatureText.SetTextColor(Android.Graphics.Color.White);
+                    sleepPercentText.SetTextColor(Android.Graphics.Color.White);
+                    awakePercentText.SetTextColor(Android.Graphics.Color.White);
+                    screenOnTimeText.SetTextColor(Android.Graphics.Color.White);
                 }
-                text1.Text = batteryLogItem.DateTime.ToString("MM-dd HH:mm:ss");
+                dateTimeText.Text = batteryLogItem.DateTime.ToString("MM-dd HH:mm:ss");
                 string percentFlow = null;
 
                 if (batteryLogItem.LevelDifferencePerHour != null)
@@ -122,15 +122,15 @@ namespace MyBatteryMonitor
                     }
                 }
 
-                text2.Text = percentFlow;
-                text3.Text = batteryLogItem.BatteryLevel.ToString();
-                text4.Text = BatteryTools.FormatBatteryTemperature(batteryLogItem.BatteryTemperature, false);
+                percentHourText.Text = percentFlow;
+                levelText.Text = batteryLogItem.BatteryLevel.ToString();
+                temperatureText.Text = BatteryTools.FormatBatteryTemperature(batteryLogItem.BatteryTemperature, false);
             }
             // The deep sleep and awake fields run for every row type, so they are filled for the
             // live row as well.
-            text5.Text = batteryLogItem.DeepSleepPercent != null ? batteryLogItem.DeepSleepPercent.Value.ToString("0.#") + "%" : string.Empty; 
-            text7.Text = ActivityBase.TimeSpanToMinuteSeconds(batteryLogItem.ScreenOnTime);
-            text6.Text = batteryLogItem.AwakePercent != null ? batteryLogItem.AwakePercent.Value.ToString("0.#") + "%" : string.Empty; ;
+            sleepPercentText.Text = batteryLogItem.DeepSleepPercent != null ? batteryLogItem.DeepSleepPercent.Value.ToString("0.#") + "%" : string.Empty; 
+            screenOnTimeText.Text = ActivityBase.TimeSpanToMinuteSeconds(batteryLogItem.ScreenOnTime);
+            awakePercentText.Text = batteryLogItem.AwakePercent != null ? batteryLogItem.AwakePercent.Value.ToString("0.#") + "%" : string.Empty; ;
             return convertView;
         }
     }

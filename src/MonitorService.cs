@@ -183,9 +183,9 @@ namespace MyBatteryMonitor
                 return;
             }
 
-            var cpiwidgetIntent = new Intent(AppWidgetManager.ActionAppwidgetUpdate);
-            cpiwidgetIntent.PutExtra(AppWidgetManager.ExtraAppwidgetIds, ids);
-            Android.App.Application.Context.SendBroadcast(cpiwidgetIntent);
+            var widgetUpdateIntent = new Intent(AppWidgetManager.ActionAppwidgetUpdate);
+            widgetUpdateIntent.PutExtra(AppWidgetManager.ExtraAppwidgetIds, ids);
+            Android.App.Application.Context.SendBroadcast(widgetUpdateIntent);
 
 
             // While connected the widget refreshes every second; otherwise it uses the configured

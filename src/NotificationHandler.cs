@@ -87,16 +87,16 @@ namespace MyBatteryMonitor
 
             paintSmall.TextAlign = Paint.Align.Center;
 
-            var m = new Rect();
-            paint.GetTextBounds(value, 0, value.Length, m);
+            var valueBounds = new Rect();
+            paint.GetTextBounds(value, 0, value.Length, valueBounds);
 
-            var m2 = new Rect();
-            paintSmall.GetTextBounds(units, 0, units.Length, m2);
+            var unitsBounds = new Rect();
+            paintSmall.GetTextBounds(units, 0, units.Length, unitsBounds);
 
-            int width = m.Width() > m2.Width() ? m.Width() : m2.Width();
+            int width = valueBounds.Width() > unitsBounds.Width() ? valueBounds.Width() : unitsBounds.Width();
             // The bitmap is 10 pixels wider than the wider text line; height is 90 pixels, or more
             // where the second line at 32 dp would fall below that.
-            var image = Bitmap.CreateBitmap(width + 10, Math.Max(90, ActivityBase.DpToPx(32) + m2.Bottom), Bitmap.Config.Argb8888);
+            var image = Bitmap.CreateBitmap(width + 10, Math.Max(90, ActivityBase.DpToPx(32) + unitsBounds.Bottom), Bitmap.Config.Argb8888);
             var canvas = new Canvas(image);
 
             canvas.DrawText(value, width / 2, ActivityBase.DpToPx(15), paint);
@@ -129,11 +129,11 @@ namespace MyBatteryMonitor
                 flowText = MainActivity.GetFormattedCurrent(current);
             }
 
-            string chanelId = "NotificationChannel";
+            string channelId = "NotificationChannel";
             // https://stackoverflow.com/questions/47531742/startforeground-fail-after-upgrade-to-android-8-1
             if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
-                var chan = new NotificationChannel(chanelId, "User Notifications", NotificationImportance.Default);
+                var chan = new NotificationChannel(channelId, "User Notifications", NotificationImportance.Default);
                 var manager = (NotificationManager)Android.App.Application.Context.GetSystemService(Context.NotificationService);
                 manager.CreateNotificationChannel(chan);
             }
@@ -141,7 +141,7 @@ namespace MyBatteryMonitor
             PendingIntent contentIntent = PendingIntent.GetActivity(Android.App.Application.Context, 0, new Intent(Android.App.Application.Context, typeof(MainActivity)), 0);
 
             var notification = (Build.VERSION.SdkInt >= BuildVersionCodes.O ?
-                new Notification.Builder(Android.App.Application.Context , chanelId) :
+                new Notification.Builder(Android.App.Application.Context , channelId) :
                 new Notification.Builder(Android.App.Application.Context))
                 .SetContentIntent(contentIntent)
                 .SetContentTitle((Android.App.Application.Context.Resources.GetString(Resource.String.app_name)))

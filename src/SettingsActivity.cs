@@ -101,9 +101,9 @@ namespace MyBatteryMonitor
             // The summary reports the auto-detected capacity, or says detection failed when it
             // returns zero or less; either text becomes the fallback summary for zero or invalid
             // input.
-            var tmpBC = (BatteryTools.GetBatteryCapacity() <= 0) ? "No Auto Detection" : "Detected capacity is " + BatteryTools.GetBatteryCapacity().ToString();
-            bc.Summary = tmpBC;
-            bc.DefaultSummaryText = tmpBC;
+            var capacitySummary = (BatteryTools.GetBatteryCapacity() <= 0) ? "No Auto Detection" : "Detected capacity is " + BatteryTools.GetBatteryCapacity().ToString();
+            bc.Summary = capacitySummary;
+            bc.DefaultSummaryText = capacitySummary;
             pc.AddPreference(bc);
 
             var bp = new ListPreference(this);
@@ -186,20 +186,20 @@ namespace MyBatteryMonitor
         {
             // Entry values are enum member names, so stored strings match Enum.ToString and
             // renaming a member invalidates saved choices.
-            var tmp = Enum.GetValues(e).OfType<Object>().Select(x => x.ToString());
-            var tmpUserFriendly = new List<string>();
-            foreach (var t in tmp)
+            var memberNames = Enum.GetValues(e).OfType<Object>().Select(x => x.ToString());
+            var descriptions = new List<string>();
+            foreach (var t in memberNames)
             {
                 MemberInfo[] memInfo = e.GetMember(t);
                 // Every enum member passed in must carry a DescriptionAttribute; a member without
                 // one makes attributes[0] throw.
                 object[] attributes = memInfo[0].GetCustomAttributes(typeof(DescriptionAttribute), false);
                 string description = ((DescriptionAttribute)attributes[0]).Description;
-                tmpUserFriendly.Add(description);
+                descriptions.Add(description);
             }
             // Values and entries share enum order, so index i in both arrays is the same member.
-            lp.SetEntryValues(tmp.ToArray());
-            lp.SetEntries(tmpUserFriendly.ToArray());
+            lp.SetEntryValues(memberNames.ToArray());
+            lp.SetEntries(descriptions.ToArray());
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace MyBatteryMonitor
             c.Restore();
         }
 
-        private void SetTextViewText(RemoteViews widgetView)
+        private void SetWidgetImage(RemoteViews widgetView)
         {
              var batteryManager = (Android.OS.BatteryManager)Application.Context.GetSystemService(Context.BatteryService);
                 int batteryCurrent = BatteryTools.GetBatteryCurrent(batteryManager.GetIntProperty((int)Android.OS.BatteryProperty.CurrentNow));
@@ -71,20 +71,20 @@ namespace MyBatteryMonitor
                 var batteryFlowInPercentPerHour = AppSettings.Instance.BatteryCapacity > 0 ? BatteryTools.GetBatteryFlowInPercentPerHour(
                     batteryCurrent, "0.0") : string.Empty;
 
-                var myTextPaint = new TextPaint();
-                myTextPaint.Color = Color.Green;
-                myTextPaint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
-                myTextPaint.AntiAlias = true;
+                var greenTextPaint = new TextPaint();
+                greenTextPaint.Color = Color.Green;
+                greenTextPaint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
+                greenTextPaint.AntiAlias = true;
 
-                var myTextPaint2 = new TextPaint();
-                myTextPaint2.Color = Color.Red;
-                myTextPaint2.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
-                myTextPaint2.AntiAlias = true;
+                var redTextPaint = new TextPaint();
+                redTextPaint.Color = Color.Red;
+                redTextPaint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
+                redTextPaint.AntiAlias = true;
 
-                var myTextPaint3 = new TextPaint();
-                myTextPaint3.Color = Color.Rgb(53, 181, 255); //light blue
-                myTextPaint3.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
-                myTextPaint3.AntiAlias = true;
+                var lightBlueTextPaint = new TextPaint();
+                lightBlueTextPaint.Color = Color.Rgb(53, 181, 255); //light blue
+                lightBlueTextPaint.SetTypeface(Typeface.Create(Typeface.Default, TypefaceStyle.Bold));
+                lightBlueTextPaint.AntiAlias = true;
 
                 // The bitmap is a 40 dp square; the three lines sit at 0, 15 and 30 dp offsets, so
                 // large font sizes overlap the next line.
@@ -92,20 +92,20 @@ namespace MyBatteryMonitor
                 {
                     var canvasWidget = new Canvas(widgetImage);
                     // Green for positive current, red for negative, light blue for zero.
-                    var tmpPaint = batteryCurrent > 0 ? myTextPaint : batteryCurrent < 0 ? myTextPaint2 : myTextPaint3;
+                    var flowPaint = batteryCurrent > 0 ? greenTextPaint : batteryCurrent < 0 ? redTextPaint : lightBlueTextPaint;
                     DrawText(canvasWidget, ActivityBase.DpToPx(AppSettings.Instance.WidgetCurrentFlowHourPercentFontSize),
-                        batteryFlowInPercentPerHour, 0, ActivityBase.DpToPx(0), ActivityBase.DpToPx(40), tmpPaint, true);
+                        batteryFlowInPercentPerHour, 0, ActivityBase.DpToPx(0), ActivityBase.DpToPx(40), flowPaint, true);
                     DrawText(canvasWidget, ActivityBase.DpToPx(AppSettings.Instance.WidgetCurrentFlowFontSize),
-                        batteryCurrent.ToString() + " mAh", 0, ActivityBase.DpToPx(15), ActivityBase.DpToPx(40), tmpPaint, true);
+                        batteryCurrent.ToString() + " mAh", 0, ActivityBase.DpToPx(15), ActivityBase.DpToPx(40), flowPaint, true);
                     // Temperature is drawn only after a battery broadcast has been seen; before
                     // that the bottom line is left blank.
                     if (BatteryStateReceiver.LastBatteryTemperature != null)
                     {
                          var tempText = BatteryTools.FormatBatteryTemperature(BatteryStateReceiver.LastBatteryTemperature.Value, true);
                          // Red above 400 in the raw reported unit, light blue otherwise.
-                         var tmpPaint2 = BatteryStateReceiver.LastBatteryTemperature > 400 ? myTextPaint2 : myTextPaint3;
+                         var temperaturePaint = BatteryStateReceiver.LastBatteryTemperature > 400 ? redTextPaint : lightBlueTextPaint;
                          DrawText(canvasWidget, ActivityBase.DpToPx(AppSettings.Instance.WidgetBatteryTempFontSize),
-                            tempText, 0, ActivityBase.DpToPx(30), ActivityBase.DpToPx(40), tmpPaint2, true);
+                            tempText, 0, ActivityBase.DpToPx(30), ActivityBase.DpToPx(40), temperaturePaint, true);
                     }
 
                     widgetView.SetImageViewBitmap(Resource.Id.widgetImageView, widgetImage);
@@ -117,7 +117,7 @@ namespace MyBatteryMonitor
             // Build the RemoteViews object
             var widgetView = new RemoteViews(context.PackageName, Resource.Layout.SmallWidget);
 
-            SetTextViewText(widgetView);
+            SetWidgetImage(widgetView);
      
             Intent activityIntent = new Intent(context, typeof(SmallWidget));
             activityIntent.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
